@@ -1,0 +1,11 @@
+using Windows.Foundation;
+using Windows.ApplicationModel.Background;
+
+#pragma warning disable 0108
+namespace Facebook.BackgroundTasks
+{
+    public sealed partial class CalendarSyncTask : IBackgroundTask
+    {
+    }
+}
+#pragma warning restore 0108

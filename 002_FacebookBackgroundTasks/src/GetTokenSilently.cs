@@ -1,0 +1,45 @@
+using System;
+
+using Windows.ApplicationModel.Background;
+using Windows.Storage;
+using Windows.Storage.Streams;
+using Windows.UI.Notifications;
+
+using Facebook.Client.Core.Infrastructure;
+
+
+#pragma warning disable 618
+using Facebook.Client.Core;
+using Facebook.Client.Core.Extensions;
+using Facebook.Client.Presentation;
+using Facebook.Client.Services;
+using Facebook.Core.Infrastructure;
+using Facebook.Core.Logging;
+using Facebook.Core.Model;
+using Facebook.Services.ApplicationServices.Interfaces;
+using Facebook.Services.FBServices.Interfaces;
+#pragma warning restore 618
+
+namespace Facebook.BackgroundTasks
+{
+    public sealed partial class GetTokenSilently : IBackgroundTask
+    {
+        /// <summary>
+        /// Returns the time two days from now as Unix epoch milliseconds, formatted as a
+        /// culture-invariant string.
+        /// </summary>
+        public string ConvertDateTimeToUnitEpoch()
+        {
+            DateTime dt = DateTime.Now.Add(TimeSpan.FromDays(2));
+
+            // The local time is converted to UTC first, so the value does not depend on the
+            // device's time zone.
+            double d = ((DateTimeOffset)dt.ToUniversalTime()).ToUnixTimeMilliseconds();
+
+            // The value is cast to long so the string has no decimal part, for example
+            // "1700172800000".
+            return ((long)d).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+}
+#pragma warning restore 0108
