@@ -1,6 +1,4 @@
-using Windows.ApplicationModel.Activation;
 using Windows.ApplicationModel.SocialInfo.Provider;
-using Facebook.SocialInfo.Contract;
 using Windows.Foundation.Collections;
 using Windows.Storage.Streams;
 using Facebook.Data.Api;

@@ -7,21 +7,6 @@ using Windows.Foundation.Collections;
 
 namespace Facebook.SocialIntegration
 {
-    /// <summary>
-    /// Numeric values travel as uint under the "Type" key and must match the values the connected
-    /// app uses. GetNextOperation is 16 and OperationResult is 128.
-    /// </summary>
-    enum SocialAppContractPayloadType
-    {
-        GetNextOperation = 0x10,
-        OperationResult = 0x80,
-        DownloadDashboardFeedOperation = 17,
-        DownloadHomeFeedOperation = 19,
-        DownloadContactFeedOperation = 21,
-        GoodBye = 22,
-        Unknown = 0
-    }
-
     class SocialIntegrationApp2AppConnectionHandler
     {
         const short SocialAppContractMajorVersion = 1;

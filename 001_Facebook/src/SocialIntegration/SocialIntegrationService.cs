@@ -2,7 +2,6 @@ using Facebook.Client.Core.PlatformServices;
 using Facebook.Core.Analytics;
 using Facebook.Data;
 using Facebook.Data.Api;
-using Facebook.Data.Api.Lite;
 using Facebook.Services.ApplicationServices;
 using System;
 using System.Threading;
@@ -30,6 +29,7 @@ namespace Facebook.SocialIntegration
             // The deferral keeps the background task alive across the awaits until RunTask
             // returns.
             BackgroundTaskDeferral backgroundDeferral = taskInstance.GetDeferral();
+            taskInstance.Canceled += this.TaskInstance_Canceled;
 
             await this.RunTask(taskInstance);
 

@@ -44,7 +44,7 @@ namespace Facebook.Data.Api.Requests
         }
 
         /// <summary>
-        /// The OneFriend and HomeFeed cases page on view-time position, and FriendList pages on
+        /// The MostRecent and HomeFeed cases page on view-time position, and FriendList pages on
         /// created date. Any other feed type throws.
         /// </summary>
         private static List<MultiQueryInfo> GetFeed(FeedType feedType, string sourceId, int rowLimit, string token, 
@@ -57,7 +57,7 @@ namespace Facebook.Data.Api.Requests
 
             switch (feedType)
             {
-                case FeedType.OneFriend:
+                case FeedType.MostRecent:
                     feedQuery = string.Format("SELECT {0} FROM stream WHERE filter_key in (SELECT filter_key FROM stream_filter WHERE uid = me() and type = 'most_recent')  AND is_hidden = 0 {1}",
                         Post.FieldList(), FeedCondition.GetViewTimePositionCondition(token, requestDirection, rowLimit));
                     break;

@@ -1,0 +1,8 @@
+namespace Facebook.Core.Logging
+{
+    internal enum LogArea
+    {
+        Application,
+        Network
+    }
+}

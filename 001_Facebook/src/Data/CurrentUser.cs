@@ -1,0 +1,9 @@
+using Facebook.Data.Models;
+
+namespace Facebook.Data
+{
+    internal class CurrentUser : ICurrentUser
+    {
+        public UserSettings UserSettings { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Facebook.Data.Models
+{
+    internal class FriendRequest
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Facebook.Data.Models
+{
+    internal class User
+    {
+        public static string FieldList()
+        {
+            return "uid, name";
+        }
+    }
+}

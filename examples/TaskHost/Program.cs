@@ -1,0 +1,155 @@
+namespace TaskHost
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Linq;
+    using System.Reflection;
+    using System.Runtime.InteropServices.WindowsRuntime;
+    using System.Text;
+    using System.Threading.Tasks;
+    using ApiServer;
+    using Facebook.Data;
+    using Facebook.Data.Models;
+    using Facebook.SocialIntegration;
+    using Windows;
+    using Windows.ApplicationModel.AppService;
+    using Windows.ApplicationModel.Background;
+    using Windows.Security.Cryptography.DataProtection;
+
+    /// <summary>
+    /// Does the Windows background host's part: signs a user in as the sign-in service would,
+    /// starts a task by its entry point with a trigger's details, and prints what the Windows
+    /// stand-ins keep.
+    /// </summary>
+    public static class Program
+    {
+        private const string Usage =
+            "usage: TaskHost signin <userId> <userName> <accessToken>\n" +
+            "       TaskHost run <task type full name> [--appservice <op>...] [--cancel-after <ms>] [--api <data>]\n" +
+            "       TaskHost show";
+
+        public static int Main(string[] args)
+        {
+            Trace.Listeners.Add(new ConsoleTraceListener());
+            return RunAsync(args).GetAwaiter().GetResult();
+        }
+
+        public static async Task<int> RunAsync(string[] args)
+        {
+            switch (args.FirstOrDefault())
+            {
+                case "signin" when args.Length == 4:
+                    await SignIn(args[1], args[2], args[3]);
+                    return 0;
+                case "run" when args.Length >= 2:
+                    await Run(args[1], args.Skip(2).ToList());
+                    return 0;
+                case "show":
+                    PrintStores(new Dictionary<string, string>());
+                    return 0;
+                default:
+                    Console.Error.WriteLine(Usage);
+                    return 2;
+            }
+        }
+
+        /// <summary>
+        /// Writes the session the way the app stores it: each field protected on its own.
+        /// </summary>
+        private static async Task SignIn(string userId, string userName, string accessToken)
+        {
+            DataProtectionProvider provider = new DataProtectionProvider("LOCAL=user");
+            Func<string, Task<byte[]>> protect = async value => (await provider.ProtectAsync(Encoding.UTF8.GetBytes(value).AsBuffer())).ToArray();
+            EncryptedUserSettings settings = new EncryptedUserSettings
+            {
+                AccessToken = await protect(accessToken),
+                UserId = await protect(userId),
+                UserName = await protect(userName),
+                SessionKey = await protect(string.Empty),
+                SessionSecret = await protect(string.Empty),
+                Locale = await protect("en-US")
+            };
+            await new FileService().WriteFile("userSettings.v2.dat", settings);
+            Console.WriteLine($"Signed in {userName} ({userId})");
+        }
+
+        private static async Task Run(string taskTypeName, List<string> options)
+        {
+            string api = Option(options, "--api");
+            string cancelAfter = Option(options, "--cancel-after");
+            List<string> operations = Values(options, "--appservice");
+
+            using (FileApiServer server = api != null ? new FileApiServer(api) : null)
+            {
+                if (server != null)
+                {
+                    Environment.SetEnvironmentVariable("API_BASE_URI", server.Start().ToString());
+                }
+
+                object triggerDetails = null;
+                if (operations != null)
+                {
+                    CurrentUser user = await new CurrentUserSettingsReader(new FileService()).ReadEncryptedUserSettings();
+                    PeopleApp peopleApp = new PeopleApp(operations, user?.UserSettings.UserId, cancelAfter != null);
+                    triggerDetails = new AppServiceTriggerDetails(new AppServiceConnection(peopleApp.Answer));
+                }
+
+                Dictionary<string, string> before = ReadStores();
+                IBackgroundTask task = (IBackgroundTask)Activator.CreateInstance(FindType(taskTypeName), true);
+                BackgroundTaskInstance instance = new BackgroundTaskInstance(triggerDetails);
+                task.Run(instance);
+                if (cancelAfter != null)
+                {
+                    _ = Task.Delay(int.Parse(cancelAfter)).ContinueWith(_ => instance.Cancel(BackgroundTaskCancellationReason.Abort));
+                }
+
+                await instance.Completion;
+                Console.WriteLine(instance.DeferralTaken ? "Deferral completed" : "Run returned");
+                PrintStores(before);
+            }
+        }
+
+        /// <summary>
+        /// Finds an entry point by its full name among the program's assemblies, as Windows does.
+        /// </summary>
+        private static Type FindType(string fullName)
+        {
+            return Directory.GetFiles(AppContext.BaseDirectory, "Facebook*.dll")
+                .Select(file => Assembly.Load(Path.GetFileNameWithoutExtension(file)).GetType(fullName))
+                .FirstOrDefault(type => type != null) ?? throw new ArgumentException("No task class " + fullName);
+        }
+
+        private static string Option(List<string> options, string name)
+        {
+            int index = options.IndexOf(name);
+            return index >= 0 && index + 1 < options.Count ? options[index + 1] : null;
+        }
+
+        private static List<string> Values(List<string> options, string name)
+        {
+            int index = options.IndexOf(name);
+            return index < 0 ? null : options.Skip(index + 1).TakeWhile(value => !value.StartsWith("--")).ToList();
+        }
+
+        private static Dictionary<string, string> ReadStores()
+        {
+            string folder = Path.GetDirectoryName(SystemStore.PathOf("any"));
+            return Directory.Exists(folder)
+                ? Directory.GetFiles(folder, "*.json").Where(f => Path.GetFileName(f) != "DataProtection.json").ToDictionary(f => Path.GetFileNameWithoutExtension(f), File.ReadAllText)
+                : new Dictionary<string, string>();
+        }
+
+        /// <summary>
+        /// Prints each store that differs from what it was before.
+        /// </summary>
+        private static void PrintStores(Dictionary<string, string> before)
+        {
+            foreach (KeyValuePair<string, string> store in ReadStores().Where(s => !before.TryGetValue(s.Key, out string old) || old != s.Value))
+            {
+                Console.WriteLine($"== {store.Key} ==\n{store.Value}");
+            }
+        }
+    }
+}

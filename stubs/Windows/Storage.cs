@@ -1,0 +1,154 @@
+// Stands in for Windows.Storage and Windows.Storage.Streams of the Windows Runtime: the app's local
+// folder over <WINDOWS_APP_DATA>/LocalState, its files and byte buffers.
+namespace Windows.Storage
+{
+    using System.IO;
+    using System.Text;
+    using System.Threading.Tasks;
+
+    public enum CreationCollisionOption
+    {
+        GenerateUniqueName = 0,
+        ReplaceExisting = 1,
+        FailIfExists = 2,
+        OpenIfExists = 3,
+    }
+
+    public interface IStorageItem
+    {
+        string Name { get; }
+
+        string Path { get; }
+    }
+
+    public interface IStorageFile : IStorageItem
+    {
+    }
+
+    public sealed class ApplicationData
+    {
+        private ApplicationData()
+        {
+        }
+
+        public static ApplicationData Current { get; } = new ApplicationData();
+
+        public StorageFolder LocalFolder
+        {
+            get { return new StorageFolder(System.IO.Path.Combine(SystemStore.AppDataFolder, "LocalState")); }
+        }
+    }
+
+    public sealed class StorageFolder : IStorageItem
+    {
+        internal StorageFolder(string path)
+        {
+            Directory.CreateDirectory(path);
+            this.Path = path;
+        }
+
+        public string Name
+        {
+            get { return System.IO.Path.GetFileName(this.Path); }
+        }
+
+        public string Path { get; private set; }
+
+        public Task<IStorageItem> TryGetItemAsync(string name)
+        {
+            string path = System.IO.Path.Combine(this.Path, name);
+            IStorageItem item = File.Exists(path) ? new StorageFile(path) : Directory.Exists(path) ? new StorageFolder(path) : null;
+            return Task.FromResult(item);
+        }
+
+        public Task<StorageFile> CreateFileAsync(string desiredName, CreationCollisionOption options)
+        {
+            string path = System.IO.Path.Combine(this.Path, desiredName);
+            if (File.Exists(path) && options == CreationCollisionOption.FailIfExists)
+            {
+                throw new IOException("The file exists: " + desiredName);
+            }
+
+            if (!File.Exists(path) || options == CreationCollisionOption.ReplaceExisting)
+            {
+                File.WriteAllBytes(path, new byte[0]);
+            }
+
+            return Task.FromResult(new StorageFile(path));
+        }
+    }
+
+    public sealed class StorageFile : IStorageFile
+    {
+        internal StorageFile(string path)
+        {
+            this.Path = path;
+        }
+
+        public string Name
+        {
+            get { return System.IO.Path.GetFileName(this.Path); }
+        }
+
+        public string DisplayName
+        {
+            get { return System.IO.Path.GetFileNameWithoutExtension(this.Path); }
+        }
+
+        public string Path { get; private set; }
+    }
+
+    public static class FileIO
+    {
+        public static Task<string> ReadTextAsync(IStorageFile file)
+        {
+            return File.ReadAllTextAsync(file.Path, Encoding.UTF8);
+        }
+
+        public static Task WriteTextAsync(IStorageFile file, string contents)
+        {
+            return File.WriteAllTextAsync(file.Path, contents, new UTF8Encoding(false));
+        }
+    }
+}
+
+namespace Windows.Storage.Streams
+{
+    public interface IBuffer
+    {
+        uint Length { get; }
+    }
+}
+
+namespace System.Runtime.InteropServices.WindowsRuntime
+{
+    using global::Windows.Storage.Streams;
+
+    public static class WindowsRuntimeBufferExtensions
+    {
+        public static IBuffer AsBuffer(this byte[] source)
+        {
+            return new ByteBuffer(source);
+        }
+
+        public static byte[] ToArray(this IBuffer source)
+        {
+            return (byte[])((ByteBuffer)source).Bytes.Clone();
+        }
+
+        private sealed class ByteBuffer : IBuffer
+        {
+            public ByteBuffer(byte[] bytes)
+            {
+                this.Bytes = bytes ?? throw new ArgumentNullException(nameof(bytes));
+            }
+
+            public byte[] Bytes { get; private set; }
+
+            public uint Length
+            {
+                get { return (uint)this.Bytes.Length; }
+            }
+        }
+    }
+}
