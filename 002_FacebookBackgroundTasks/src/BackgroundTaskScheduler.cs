@@ -14,9 +14,9 @@ namespace Facebook.BackgroundTasks
         /// Each name is used both as the registration name and as the entry point, so it has to be
         /// the task's full type name.
         /// </summary>
-        internal const string OneDayTask = "Facebook.Client.Connector.BackgroundTasks.PromptUserAfterOneDayTask";
-        internal const string OneWeekTask = "Facebook.Client.Connector.BackgroundTasks.PromptUserAfterOneWeekTask";
-        internal const string OneMonthTask = "Facebook.Client.Connector.BackgroundTasks.PromptUserAfterOneMonthTask";
+        internal const string OneDayTask = "Facebook.BackgroundTasks.PromptUserAfterWeekTask";
+        internal const string OneWeekTask = "Facebook.BackgroundTasks.PromptUserAfterMonthTask";
+        internal const string OneMonthTask = "Facebook.BackgroundTasks.PromptUserOneMonthTask";
 
         public static void UnRegisterTasks()
         {

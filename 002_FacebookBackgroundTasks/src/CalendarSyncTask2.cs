@@ -7,7 +7,7 @@ using Facebook.BackgroundTasks.Infrastructure;
 
 namespace Facebook.BackgroundTasks
 {
-    internal sealed class CalendarSyncTask2 : IBackgroundTask
+    public sealed partial class CalendarSyncTask : IBackgroundTask
     {
         private ICalendarSyncService calendarSync;
         private TaskCompletionSource<bool> tcs;

@@ -21,7 +21,7 @@ namespace Facebook.BackgroundTasks
 
                     var schedule = TimeSpan.FromDays(7);
                     // The interval is in minutes: 7 days is 10080.
-                    await BackgroundTaskScheduler.Register((uint)schedule.TotalMinutes, "Facebook.Client.Connector.BackgroundTasks.PromptUserAfterOneWeekTask").ConfigureAwait(false);
+                    await BackgroundTaskScheduler.Register((uint)schedule.TotalMinutes, BackgroundTaskScheduler.OneWeekTask).ConfigureAwait(false);
 
                     PromptUserHelper.ShowToast(AppResources.ConnectorBackgroundOneDayMessage);
                 }
@@ -58,7 +58,7 @@ namespace Facebook.BackgroundTasks
                     BackgroundTaskScheduler.UnRegisterTasks();
                     // 30 days gives 43200 minutes for the registration interval.
                     var schedule = TimeSpan.FromDays(30);
-                    await BackgroundTaskScheduler.Register((uint)schedule.TotalMinutes, "Facebook.Client.Connector.BackgroundTasks.PromptUserAfterOneMonthTask").ConfigureAwait(false);
+                    await BackgroundTaskScheduler.Register((uint)schedule.TotalMinutes, BackgroundTaskScheduler.OneMonthTask).ConfigureAwait(false);
 
                     PromptUserHelper.ShowToast(AppResources.ConnectorBackgroundOneWeekMessage);
                 }

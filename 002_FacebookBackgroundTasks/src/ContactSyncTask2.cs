@@ -7,7 +7,7 @@ using Facebook.BackgroundTasks.Infrastructure;
 
 namespace Facebook.BackgroundTasks
 {
-    internal sealed class ContactSyncTask2 : IBackgroundTask
+    public sealed partial class ContactSyncTask : IBackgroundTask
     {
         private IContactSyncService contactSync;
         private TaskCompletionSource<bool> tcs;

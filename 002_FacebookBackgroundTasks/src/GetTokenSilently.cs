@@ -10,12 +10,9 @@ using Facebook.Client.Core.Infrastructure;
 
 #pragma warning disable 618
 using Facebook.Client.Core;
-using Facebook.Client.Core.Extensions;
-using Facebook.Client.Presentation;
 using Facebook.Client.Services;
 using Facebook.Core.Infrastructure;
 using Facebook.Core.Logging;
-using Facebook.Core.Model;
 using Facebook.Services.ApplicationServices.Interfaces;
 using Facebook.Services.FBServices.Interfaces;
 #pragma warning restore 618
@@ -24,6 +21,11 @@ namespace Facebook.BackgroundTasks
 {
     public sealed partial class GetTokenSilently : IBackgroundTask
     {
+        public void Run(IBackgroundTaskInstance taskInstance)
+        {
+            new WebAccountTokenTask().Run(taskInstance);
+        }
+
         /// <summary>
         /// Returns the time two days from now as Unix epoch milliseconds, formatted as a
         /// culture-invariant string.

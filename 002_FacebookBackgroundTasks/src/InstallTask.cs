@@ -6,12 +6,17 @@ namespace Facebook.BackgroundTasks
     using Windows.Storage.Streams;
     using Facebook.Client.Core;
     using Facebook.Client.Core.PlatformServices;
-    using Facebook.Client.Presentation;
 
 #pragma warning disable 0108
     public sealed partial class InstallTask : IBackgroundTask
 #pragma warning restore 0108
     {
+        public void Run(IBackgroundTaskInstance taskInstance)
+        {
+            UnRegisterTasks();
+            new Infrastructure.InitializeTasks2().Initialize();
+        }
+
         /// <summary>
         /// Removes only the push notification task. The name must match the push task name used by
         /// the registration code.

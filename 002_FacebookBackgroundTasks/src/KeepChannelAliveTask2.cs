@@ -10,9 +10,9 @@ namespace Facebook.BackgroundTasks
     /// <summary>
     ///     Calls keep alive endpoint for push notification channel
     /// </summary>
-    internal sealed class KeepChannelAliveTask2 : IBackgroundTask
+    public sealed partial class KeepChannelAliveTask : IBackgroundTask
     {
-        private const LogPriority DebugPriority = LogPriority.DebugInfo;
+        private const LogPriority DebugPriority = LogPriority.Debug;
 
         /// <summary>
         /// async void: the deferral keeps the task instance alive until the awaited work ends, and

@@ -4,7 +4,6 @@ using Facebook.BackgroundTasks.Infrastructure;
 using Facebook.Core.Helpers;
 using Facebook.Core.Infrastructure;
 using Windows.ApplicationModel.Background;
-using Windows.UI.Xaml.Media.Imaging;
 
 namespace Facebook.BackgroundTasks
 {

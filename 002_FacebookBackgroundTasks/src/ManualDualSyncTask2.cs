@@ -15,7 +15,7 @@ namespace Facebook.BackgroundTasks
     /// </summary>
     internal sealed class ManualDualSyncTask2 : IBackgroundTask
     {
-        private const LogPriority DebugPriority = LogPriority.DebugInfo;
+        private const LogPriority DebugPriority = LogPriority.Debug;
 
         private ICalendarSyncService calendarSync;
         private IContactSyncService contactSync;

@@ -25,31 +25,31 @@ namespace Facebook.BackgroundTasks
                 Log.RegisterLogger(locator.AppServices.FacebookLogger);
                 BackgroundAnalyticsService.InitializeBackgroundAnalytics(syncTaskType + " Sync");
 
-                Log.Write(LogPriority.DEBUG, LogArea.BackgroundTask, "Background sync. Starting task: " + syncTaskType);
+                Log.Write(LogPriority.Debug, LogArea.BackgroundTasks, "Background sync. Starting task: " + syncTaskType);
 
                 // The sync delegate runs only for a logged-in user; otherwise only a debug line is
                 // written.
                 if (await LoginHelper.EnsureUserSessionIsLoaded(locator.CurrentUser, locator.AppServices.StorageService).ConfigureAwait(false))
                 {
-                    Log.Write(LogPriority.DEBUG, LogArea.BackgroundTask, "Background sync. User logged in: " + syncTaskType);
+                    Log.Write(LogPriority.Debug, LogArea.BackgroundTasks, "Background sync. User logged in: " + syncTaskType);
                     await syncTask(locator).ConfigureAwait(false);
                 }
                 else
                 {
-                    Log.Write(LogPriority.DEBUG, LogArea.BackgroundTask, "Background sync. User not logged in: " + syncTaskType);
+                    Log.Write(LogPriority.Debug, LogArea.BackgroundTasks, "Background sync. User not logged in: " + syncTaskType);
                 }
             }
             catch (Exception ex)
             {
                 // Failures are logged, not rethrown, so the caller's task always completes
                 // normally.
-                Log.Write(LogPriority.Error, LogArea.BackgroundTask, "Background sync. Task failed with exception: " + ex);
+                Log.Write(LogPriority.Error, LogArea.BackgroundTasks, "Background sync. Task failed with exception: " + ex);
             }
             finally
             {
                 try
                 {
-                    Log.Write(LogPriority.DEBUG, LogArea.BackgroundTask, "Background sync. Task finished: " + syncTaskType);
+                    Log.Write(LogPriority.Debug, LogArea.BackgroundTasks, "Background sync. Task finished: " + syncTaskType);
                     // Blocks until the log cache is written, since buffered entries are lost once
                     // the background process ends.
                     Log.Flush().Wait();

@@ -10,6 +10,7 @@ namespace TaskHost
     using System.Text;
     using System.Threading.Tasks;
     using ApiServer;
+    using Facebook.Client.Core.Infrastructure;
     using Facebook.Data;
     using Facebook.Data.Models;
     using Facebook.SocialIntegration;
@@ -27,8 +28,11 @@ namespace TaskHost
     {
         private const string Usage =
             "usage: TaskHost signin <userId> <userName> <accessToken>\n" +
-            "       TaskHost run <task type full name> [--appservice <op>...] [--cancel-after <ms>] [--api <data>]\n" +
-            "       TaskHost show";
+            "       TaskHost run <task type full name> [trigger] [--cancel-after <ms>] [--api <data>] [--access-denied]\n" +
+            "       TaskHost fire <registration name> [trigger] [options as for run]\n" +
+            "       TaskHost initialize|unregister [--access-denied]\n" +
+            "       TaskHost show\n" +
+            "trigger: --appservice <op>...";
 
         public static int Main(string[] args)
         {
@@ -45,6 +49,32 @@ namespace TaskHost
                     return 0;
                 case "run" when args.Length >= 2:
                     await Run(args[1], args.Skip(2).ToList());
+                    return 0;
+                case "fire" when args.Length >= 2:
+                    BackgroundTaskRegistration registration = BackgroundTaskRegistration.AllTasks.Values.Cast<BackgroundTaskRegistration>().FirstOrDefault(r => r.Name == args[1]);
+                    if (registration == null)
+                    {
+                        Console.Error.WriteLine("No registration named " + args[1]);
+                        return 1;
+                    }
+
+                    await Run(registration.TaskEntryPoint, args.Skip(2).ToList());
+                    return 0;
+                case "initialize":
+                case "unregister":
+                    BackgroundExecutionManager.AccessDenied = args.Contains("--access-denied");
+                    Dictionary<string, string> before = ReadStores();
+                    IInitializeTasksClass tasks = (IInitializeTasksClass)Activator.CreateInstance(FindType("Facebook.BackgroundTasks.Infrastructure.InitializeTasks2"), true);
+                    if (args[0] == "initialize")
+                    {
+                        tasks.Initialize();
+                    }
+                    else
+                    {
+                        tasks.UnregisterTasks();
+                    }
+
+                    PrintStores(before);
                     return 0;
                 case "show":
                     PrintStores(new Dictionary<string, string>());
@@ -80,6 +110,7 @@ namespace TaskHost
             string api = Option(options, "--api");
             string cancelAfter = Option(options, "--cancel-after");
             List<string> operations = Values(options, "--appservice");
+            BackgroundExecutionManager.AccessDenied = options.Contains("--access-denied");
 
             using (FileApiServer server = api != null ? new FileApiServer(api) : null)
             {

@@ -2,7 +2,7 @@
 // Windows Runtime: a connection whose other end is a handler that the host plugs in.
 namespace Windows.Foundation.Collections
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     public sealed class ValueSet : Dictionary<string, object>
     {
@@ -11,8 +11,8 @@ namespace Windows.Foundation.Collections
 
 namespace Windows.ApplicationModel.AppService
 {
-    using System;
-    using System.Threading.Tasks;
+    using global::System;
+    using global::System.Threading.Tasks;
     using Windows.Foundation.Collections;
 
     public enum AppServiceResponseStatus
@@ -68,8 +68,8 @@ namespace Windows.ApplicationModel.AppService
 
 namespace System
 {
-    using System.Threading;
-    using System.Threading.Tasks;
+    using global::System.Threading;
+    using global::System.Threading.Tasks;
 
     public static class WindowsRuntimeSystemExtensions
     {

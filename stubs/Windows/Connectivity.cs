@@ -3,8 +3,8 @@
 // unless the host or a test takes the network down.
 namespace Windows.Networking.Connectivity
 {
-    using System.Linq;
-    using System.Net.NetworkInformation;
+    using global::System.Linq;
+    using global::System.Net.NetworkInformation;
 
     public delegate void NetworkStatusChangedEventHandler(object sender);
 

@@ -3,8 +3,8 @@
 // protected on this machine unprotects.
 namespace Windows.Security.Cryptography
 {
-    using System.Runtime.InteropServices.WindowsRuntime;
-    using System.Text;
+    using global::System.Runtime.InteropServices.WindowsRuntime;
+    using global::System.Text;
     using Windows.Storage.Streams;
 
     public enum BinaryStringEncoding
@@ -26,10 +26,10 @@ namespace Windows.Security.Cryptography
 
 namespace Windows.Security.Cryptography.DataProtection
 {
-    using System;
-    using System.Runtime.InteropServices.WindowsRuntime;
-    using System.Security.Cryptography;
-    using System.Threading.Tasks;
+    using global::System;
+    using global::System.Runtime.InteropServices.WindowsRuntime;
+    using global::System.Security.Cryptography;
+    using global::System.Threading.Tasks;
     using Windows.Storage.Streams;
 
     public sealed class DataProtectionProvider

@@ -3,8 +3,8 @@
 // System store (SocialFeeds, SocialDashboardItems).
 namespace Windows.ApplicationModel.SocialInfo
 {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using Windows.Graphics.Imaging;
 
     public enum SocialFeedKind
@@ -86,10 +86,10 @@ namespace Windows.ApplicationModel.SocialInfo
 
 namespace Windows.ApplicationModel.SocialInfo.Provider
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Text.Json.Serialization;
-    using System.Threading.Tasks;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Text.Json.Serialization;
+    using global::System.Threading.Tasks;
 
     public sealed class SocialFeedUpdater
     {

@@ -2,9 +2,10 @@
 // folder over <WINDOWS_APP_DATA>/LocalState, its files and byte buffers.
 namespace Windows.Storage
 {
-    using System.IO;
-    using System.Text;
-    using System.Threading.Tasks;
+    using global::System.Collections.Generic;
+    using global::System.IO;
+    using global::System.Text;
+    using global::System.Threading.Tasks;
 
     public enum CreationCollisionOption
     {
@@ -35,7 +36,7 @@ namespace Windows.Storage
 
         public StorageFolder LocalFolder
         {
-            get { return new StorageFolder(System.IO.Path.Combine(SystemStore.AppDataFolder, "LocalState")); }
+            get { return new StorageFolder(global::System.IO.Path.Combine(SystemStore.AppDataFolder, "LocalState")); }
         }
     }
 
@@ -49,21 +50,21 @@ namespace Windows.Storage
 
         public string Name
         {
-            get { return System.IO.Path.GetFileName(this.Path); }
+            get { return global::System.IO.Path.GetFileName(this.Path); }
         }
 
         public string Path { get; private set; }
 
         public Task<IStorageItem> TryGetItemAsync(string name)
         {
-            string path = System.IO.Path.Combine(this.Path, name);
+            string path = global::System.IO.Path.Combine(this.Path, name);
             IStorageItem item = File.Exists(path) ? new StorageFile(path) : Directory.Exists(path) ? new StorageFolder(path) : null;
             return Task.FromResult(item);
         }
 
         public Task<StorageFile> CreateFileAsync(string desiredName, CreationCollisionOption options)
         {
-            string path = System.IO.Path.Combine(this.Path, desiredName);
+            string path = global::System.IO.Path.Combine(this.Path, desiredName);
             if (File.Exists(path) && options == CreationCollisionOption.FailIfExists)
             {
                 throw new IOException("The file exists: " + desiredName);
@@ -87,12 +88,12 @@ namespace Windows.Storage
 
         public string Name
         {
-            get { return System.IO.Path.GetFileName(this.Path); }
+            get { return global::System.IO.Path.GetFileName(this.Path); }
         }
 
         public string DisplayName
         {
-            get { return System.IO.Path.GetFileNameWithoutExtension(this.Path); }
+            get { return global::System.IO.Path.GetFileNameWithoutExtension(this.Path); }
         }
 
         public string Path { get; private set; }
@@ -108,6 +109,11 @@ namespace Windows.Storage
         public static Task WriteTextAsync(IStorageFile file, string contents)
         {
             return File.WriteAllTextAsync(file.Path, contents, new UTF8Encoding(false));
+        }
+
+        public static Task AppendLinesAsync(IStorageFile file, IEnumerable<string> lines)
+        {
+            return File.AppendAllLinesAsync(file.Path, lines, new UTF8Encoding(false));
         }
     }
 }

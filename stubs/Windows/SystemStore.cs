@@ -2,9 +2,10 @@
 // <WINDOWS_APP_DATA>/System, so one run sees what an earlier run left.
 namespace Windows
 {
-    using System;
-    using System.IO;
-    using System.Text.Json;
+    using global::System;
+    using global::System.IO;
+    using global::System.Text.Encodings.Web;
+    using global::System.Text.Json;
 
     public static class SystemStore
     {
@@ -36,7 +37,7 @@ namespace Windows
                 T value = Read<T>(store);
                 change(value);
                 Directory.CreateDirectory(Path.GetDirectoryName(PathOf(store)));
-                File.WriteAllText(PathOf(store), JsonSerializer.Serialize(value, new JsonSerializerOptions { WriteIndented = true }));
+                File.WriteAllText(PathOf(store), JsonSerializer.Serialize(value, new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
             }
         }
     }

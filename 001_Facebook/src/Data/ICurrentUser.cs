@@ -7,6 +7,6 @@ namespace Facebook.Data
     /// </summary>
     internal interface ICurrentUser
     {
-        UserSettings UserSettings { get; }
+        UserSettings UserSettings { get; set; }
     }
 }

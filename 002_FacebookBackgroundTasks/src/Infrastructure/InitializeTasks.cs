@@ -172,7 +172,7 @@ namespace Facebook.BackgroundTasks.Infrastructure
             {
                 var keepAliveBuilder = new BackgroundTaskBuilder();
                 keepAliveBuilder.Name = KeepAliveTaskName;
-                keepAliveBuilder.TaskEntryPoint = typeof(KeepChannelAliveTask2).FullName;
+                keepAliveBuilder.TaskEntryPoint = typeof(KeepChannelAliveTask).FullName;
                 keepAliveBuilder.AddCondition(condition);
                 keepAliveBuilder.SetTrigger(trigger);
                 task = keepAliveBuilder.Register();

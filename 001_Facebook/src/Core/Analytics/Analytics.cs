@@ -15,6 +15,11 @@ namespace Facebook.Core.Analytics
             service = analyticsService;
         }
 
+        public static void BackgroundTaskStarted(string taskName)
+        {
+            TrackEvent("BackgroundTaskStarted", new Dictionary<string, string> { { "Name", taskName } });
+        }
+
         public static void MostRecentFeedReturnedZeroItems()
         {
             TrackEvent("MostRecentFeedReturnedZeroItems", null);

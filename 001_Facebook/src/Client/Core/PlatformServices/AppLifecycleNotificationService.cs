@@ -1,0 +1,6 @@
+namespace Facebook.Client.Core.PlatformServices
+{
+    internal class AppLifecycleNotificationService
+    {
+    }
+}

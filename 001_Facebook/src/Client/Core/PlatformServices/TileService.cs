@@ -1,0 +1,12 @@
+using Facebook.Client.Core.Infrastructure;
+using Facebook.Data;
+
+namespace Facebook.Client.Core.PlatformServices
+{
+    internal class TileService
+    {
+        public TileService(ICurrentUser currentUser, SettingsService settings, ILocator locator)
+        {
+        }
+    }
+}

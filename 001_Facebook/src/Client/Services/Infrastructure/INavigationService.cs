@@ -1,0 +1,6 @@
+namespace Facebook.Client.Services.Infrastructure
+{
+    internal interface INavigationService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Facebook.Core.Helpers
+{
+    internal class DeviceHelper
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Facebook.Core.Infrastructure
+{
+    internal interface ISetLockScreenTaskClass
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Facebook.Core.PlatformServices
+{
+    internal class DefaultUriResolver : IUriResolver
+    {
+    }
+}

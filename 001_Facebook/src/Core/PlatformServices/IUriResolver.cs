@@ -1,0 +1,6 @@
+namespace Facebook.Core.PlatformServices
+{
+    internal interface IUriResolver
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Facebook.Services.ApplicationServices
+{
+    internal enum FacebookBackgroundTask
+    {
+        RoamingDualSync,
+        Upload
+    }
+}

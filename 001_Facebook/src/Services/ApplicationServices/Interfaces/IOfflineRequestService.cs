@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Facebook.Services.ApplicationServices.Interfaces
+{
+    internal interface IOfflineRequestService
+    {
+        event EventHandler<RequestEventArgs> RequestCompleted;
+
+        event EventHandler<RequestEventArgs> RequestFailed;
+
+        Task<List<OfflineRequest>> GetRequests();
+    }
+}

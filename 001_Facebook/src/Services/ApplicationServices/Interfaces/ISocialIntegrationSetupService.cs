@@ -1,0 +1,6 @@
+namespace Facebook.Services.ApplicationServices.Interfaces
+{
+    internal interface ISocialIntegrationSetupService
+    {
+    }
+}

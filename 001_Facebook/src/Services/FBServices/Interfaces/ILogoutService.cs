@@ -1,0 +1,6 @@
+namespace Facebook.Services.FBServices.Interfaces
+{
+    internal interface ILogoutService
+    {
+    }
+}

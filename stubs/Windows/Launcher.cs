@@ -1,0 +1,32 @@
+// Stands in for Windows.System.Launcher of the Windows Runtime: an app counts as installed when
+// the System store's InstalledApps list names its package family.
+namespace Windows.System
+{
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Threading.Tasks;
+
+    public enum LaunchQuerySupportType
+    {
+        Uri = 0,
+        UriForResults = 1,
+    }
+
+    public enum LaunchQuerySupportStatus
+    {
+        Available = 0,
+        AppNotInstalled = 1,
+        AppUnavailable = 2,
+        NotSupported = 3,
+        Unknown = 4,
+    }
+
+    public static class Launcher
+    {
+        public static Task<LaunchQuerySupportStatus> QueryUriSupportAsync(Uri uri, LaunchQuerySupportType launchQuerySupportType, string packageFamilyName)
+        {
+            bool installed = SystemStore.Read<List<string>>("InstalledApps").Contains(packageFamilyName);
+            return Task.FromResult(installed ? LaunchQuerySupportStatus.Available : LaunchQuerySupportStatus.AppNotInstalled);
+        }
+    }
+}
