@@ -130,11 +130,12 @@ namespace TaskHost
                 Dictionary<string, string> before = ReadStores();
                 IBackgroundTask task = (IBackgroundTask)Activator.CreateInstance(FindType(taskTypeName), true);
                 BackgroundTaskInstance instance = new BackgroundTaskInstance(triggerDetails);
-                task.Run(instance);
                 if (cancelAfter != null)
                 {
                     _ = Task.Delay(int.Parse(cancelAfter)).ContinueWith(_ => instance.Cancel(BackgroundTaskCancellationReason.Abort));
                 }
+
+                task.Run(instance);
 
                 await instance.Completion;
                 Console.WriteLine(instance.DeferralTaken ? "Deferral completed" : "Run returned");

@@ -124,6 +124,16 @@ namespace Windows.Storage.Streams
     {
         uint Length { get; }
     }
+
+    public sealed class RandomAccessStreamReference
+    {
+        public global::System.Uri Uri { get; set; }
+
+        public static RandomAccessStreamReference CreateFromUri(global::System.Uri uri)
+        {
+            return new RandomAccessStreamReference { Uri = uri };
+        }
+    }
 }
 
 namespace System.Runtime.InteropServices.WindowsRuntime

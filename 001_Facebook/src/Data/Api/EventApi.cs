@@ -1,12 +1,23 @@
+using System.Threading.Tasks;
 using Facebook.Data;
+using Facebook.Data.Api.Requests;
+using Facebook.Data.Models;
 
 namespace Facebook.Data.Api
 {
     internal class EventApi : ApiCore
     {
+        private readonly RestApiLite restApi;
+
         public EventApi(RestApiLite restApi, ICurrentUser currentUser)
             : base(currentUser)
         {
+            this.restApi = restApi;
+        }
+
+        public Task<ApiResponse<DataResponse<UserEvent>>> GetEvents()
+        {
+            return this.restApi.Get(new EventsRequest(this));
         }
     }
 }
