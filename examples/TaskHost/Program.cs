@@ -17,6 +17,7 @@ namespace TaskHost
     using Windows;
     using Windows.ApplicationModel.AppService;
     using Windows.ApplicationModel.Background;
+    using Windows.Networking.PushNotifications;
     using Windows.Security.Cryptography.DataProtection;
 
     /// <summary>
@@ -32,7 +33,7 @@ namespace TaskHost
             "       TaskHost fire <registration name> [trigger] [options as for run]\n" +
             "       TaskHost initialize|unregister [--access-denied]\n" +
             "       TaskHost show\n" +
-            "trigger: --appservice <op>...";
+            "trigger: --appservice <op>... | --push <content>";
 
         public static int Main(string[] args)
         {
@@ -119,7 +120,7 @@ namespace TaskHost
                     Environment.SetEnvironmentVariable("API_BASE_URI", server.Start().ToString());
                 }
 
-                object triggerDetails = null;
+                object triggerDetails = Option(options, "--push") is string push ? new RawNotification(push) : null;
                 if (operations != null)
                 {
                     CurrentUser user = await new CurrentUserSettingsReader(new FileService()).ReadEncryptedUserSettings();

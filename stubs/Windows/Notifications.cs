@@ -1,5 +1,6 @@
 // Stands in for Windows.UI.Notifications and Windows.Data.Xml.Dom of the Windows Runtime: toast
-// templates and the toasts shown, kept in the System store (Toasts), over System.Xml.
+// templates and the toasts shown, the tile and its badge, kept in the System store (Toasts, Tile,
+// Badge), over System.Xml.
 namespace Windows.Data.Xml.Dom
 {
     public interface IXmlNode
@@ -185,6 +186,71 @@ namespace Windows.UI.Notifications
         public static List<ShownToast> ReadShownToasts()
         {
             return SystemStore.Read<List<ShownToast>>(ToastNotifier.Store);
+        }
+    }
+
+    public sealed class BadgeNotification
+    {
+        public BadgeNotification(XmlDocument content)
+        {
+            this.Content = content;
+        }
+
+        public XmlDocument Content { get; private set; }
+    }
+
+    public sealed class BadgeUpdater
+    {
+        internal BadgeUpdater()
+        {
+        }
+
+        public void Update(BadgeNotification notification)
+        {
+            SystemStore.Update<Dictionary<string, string>>("Badge", badge => badge["Xml"] = notification.Content.GetXml());
+        }
+
+        public void Clear()
+        {
+            SystemStore.Update<Dictionary<string, string>>("Badge", badge => badge.Clear());
+        }
+    }
+
+    public static class BadgeUpdateManager
+    {
+        public static BadgeUpdater CreateBadgeUpdaterForApplication()
+        {
+            return new BadgeUpdater();
+        }
+    }
+
+    public sealed class TileNotification
+    {
+        public TileNotification(XmlDocument content)
+        {
+            this.Content = content;
+        }
+
+        public XmlDocument Content { get; private set; }
+    }
+
+    public sealed class TileUpdater
+    {
+        internal TileUpdater()
+        {
+        }
+
+        public void Update(TileNotification notification)
+        {
+            SystemStore.Update<Dictionary<string, string>>("Tile", tile => tile["Xml"] = notification.Content.GetXml());
+        }
+    }
+
+    public static class TileUpdateManager
+    {
+        public static TileUpdater CreateTileUpdaterForApplication()
+        {
+            return new TileUpdater();
         }
     }
 

@@ -17,7 +17,7 @@ namespace Facebook.Data.Api
 
         public Task<ApiResponse<DataResponse<UserEvent>>> GetEvents()
         {
-            return this.restApi.Get(new EventsRequest(this));
+            return this.restApi.Get(new GraphRequest<DataResponse<UserEvent>>(this, "me/events", UserEvent.FieldList()));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Facebook.Data.Api
 
         public Task<ApiResponse<DataResponse<Friend>>> GetFriends()
         {
-            return this.restApi.Get(new FriendsRequest(this));
+            return this.restApi.Get(new GraphRequest<DataResponse<Friend>>(this, "me/friends", Friend.FieldList()));
         }
     }
 }
