@@ -17,8 +17,10 @@ namespace TaskHost
     using Windows;
     using Windows.ApplicationModel.AppService;
     using Windows.ApplicationModel.Background;
+    using Windows.Foundation.Collections;
     using Windows.Networking.PushNotifications;
     using Windows.Security.Cryptography.DataProtection;
+    using Windows.UI.Notifications;
 
     /// <summary>
     /// Does the Windows background host's part: signs a user in as the sign-in service would,
@@ -33,7 +35,7 @@ namespace TaskHost
             "       TaskHost fire <registration name> [trigger] [options as for run]\n" +
             "       TaskHost initialize|unregister [--access-denied]\n" +
             "       TaskHost show\n" +
-            "trigger: --appservice <op>... | --push <content>";
+            "trigger: --appservice <op>... | --push <content> | --toast-action <arguments> [--input key=value]...";
 
         public static int Main(string[] args)
         {
@@ -121,6 +123,18 @@ namespace TaskHost
                 }
 
                 object triggerDetails = Option(options, "--push") is string push ? new RawNotification(push) : null;
+                if (Option(options, "--toast-action") is string argument)
+                {
+                    ValueSet input = new ValueSet();
+                    for (int i = options.IndexOf("--input"); i >= 0; i = options.IndexOf("--input", i + 1))
+                    {
+                        string[] pair = options[i + 1].Split('=', 2);
+                        input[pair[0]] = pair[1];
+                    }
+
+                    triggerDetails = new ToastNotificationActionTriggerDetail(argument, input);
+                }
+
                 if (operations != null)
                 {
                     CurrentUser user = await new CurrentUserSettingsReader(new FileService()).ReadEncryptedUserSettings();

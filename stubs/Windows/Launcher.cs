@@ -1,5 +1,6 @@
 // Stands in for Windows.System.Launcher of the Windows Runtime: an app counts as installed when
-// the System store's InstalledApps list names its package family.
+// the System store's InstalledApps list names its package family; launched addresses are kept in
+// LaunchedUris.
 namespace Windows.System
 {
     using global::System;
@@ -27,6 +28,12 @@ namespace Windows.System
         {
             bool installed = SystemStore.Read<List<string>>("InstalledApps").Contains(packageFamilyName);
             return Task.FromResult(installed ? LaunchQuerySupportStatus.Available : LaunchQuerySupportStatus.AppNotInstalled);
+        }
+
+        public static Task<bool> LaunchUriAsync(Uri uri)
+        {
+            SystemStore.Update<List<string>>("LaunchedUris", launched => launched.Add(uri.ToString()));
+            return Task.FromResult(true);
         }
     }
 }

@@ -20,6 +20,11 @@ namespace Facebook.Localization
             get { return "It's been a month. See what you've missed from your friends."; }
         }
 
+        public static string RetryAfterLoginMessage
+        {
+            get { return "Sign in to Facebook to finish what you started."; }
+        }
+
         public static string ShareNetworkError
         {
             get { return "Your post couldn't be shared because of a network problem. Tap to try again."; }

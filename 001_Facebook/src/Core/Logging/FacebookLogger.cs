@@ -30,7 +30,7 @@ namespace Facebook.Core.Logging
 
         public void Write(LogPriority priority, LogArea area, string message)
         {
-            if ((this.PrioritiesToLog & priority) != 0 && (this.areas & area) != 0)
+            if ((this.PrioritiesToLog & priority) == priority && (this.areas & area) != 0)
             {
                 lock (this.buffer)
                 {

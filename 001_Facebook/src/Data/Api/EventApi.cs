@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Facebook.Data;
 using Facebook.Data.Api.Requests;
 using Facebook.Data.Models;
+using Newtonsoft.Json.Linq;
 
 namespace Facebook.Data.Api
 {
@@ -18,6 +20,11 @@ namespace Facebook.Data.Api
         public Task<ApiResponse<DataResponse<UserEvent>>> GetEvents()
         {
             return this.restApi.Get(new GraphRequest<DataResponse<UserEvent>>(this, "me/events", UserEvent.FieldList()));
+        }
+
+        public Task<ApiResponse<JObject>> Answer(string eventId, string answer)
+        {
+            return this.restApi.Post(new GraphPostRequest(this, eventId + "/" + answer, new Dictionary<string, string>()));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Facebook.Data;
 using Facebook.Data.Api.Requests;
@@ -29,7 +30,26 @@ namespace Facebook.Data.Api
 
         public Task<ApiResponse<JObject>> RegisterPushChannel(string channelUri)
         {
-            return this.restApi.Post(new PushChannelRequest(this, channelUri));
+            return this.Post("me/push_channels", "channel_uri", channelUri);
+        }
+
+        /// <summary>
+        /// Replies to a post or a comment with a comment, or to a conversation with a message.
+        /// </summary>
+        public Task<ApiResponse<JObject>> Reply(string objectId, bool isConversation, string message)
+        {
+            return this.Post(objectId + (isConversation ? "/messages" : "/comments"), "message", message);
+        }
+
+        public Task<ApiResponse<JObject>> Post(string path, params string[] form)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            for (int i = 0; i + 1 < form.Length; i += 2)
+            {
+                fields[form[i]] = form[i + 1];
+            }
+
+            return this.restApi.Post(new GraphPostRequest(this, path, fields));
         }
     }
 }

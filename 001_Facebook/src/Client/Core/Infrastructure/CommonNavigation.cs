@@ -1,7 +1,10 @@
+using System;
+using System.Threading.Tasks;
 using Facebook.Client.Core.PlatformServices;
 using Facebook.Client.Services.Infrastructure;
 using Facebook.Core.Helpers;
 using Facebook.Core.PlatformServices;
+using Windows.System;
 
 namespace Facebook.Client.Core.Infrastructure
 {
@@ -9,6 +12,14 @@ namespace Facebook.Client.Core.Infrastructure
     {
         public CommonNavigation(ILocator locator, AppLifecycleNotificationService appLifecycleNotificationService, IStorageService storageService, IUriResolver uriResolver, DeviceHelper deviceHelper)
         {
+        }
+
+        /// <summary>
+        /// Opens the app at a link of its own protocol.
+        /// </summary>
+        public async Task NavigateToProtocolLink(Uri link)
+        {
+            await Launcher.LaunchUriAsync(link);
         }
     }
 }

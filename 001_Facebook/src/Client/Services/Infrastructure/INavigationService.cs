@@ -1,6 +1,10 @@
+using System;
+using System.Threading.Tasks;
+
 namespace Facebook.Client.Services.Infrastructure
 {
     internal interface INavigationService
     {
+        Task NavigateToProtocolLink(Uri link);
     }
 }
