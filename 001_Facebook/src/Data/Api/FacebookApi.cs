@@ -49,7 +49,12 @@ namespace Facebook.Data.Api
                 fields[form[i]] = form[i + 1];
             }
 
-            return this.restApi.Post(new GraphPostRequest(this, path, fields));
+            return this.Post(path, fields);
+        }
+
+        public Task<ApiResponse<JObject>> Post(string path, IDictionary<string, string> form)
+        {
+            return this.restApi.Post(new GraphPostRequest(this, path, form));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Facebook.Client.Core.Infrastructure
             injector.RegisterFactoryMethod(() => new PushNotificationService(locator.CurrentUser, this.StorageService, locator.Data.FacebookApi));
             injector.RegisterFactoryMethod(() => new LockScreenHelper(locator.CurrentUser, this.StorageService));
             injector.RegisterFactoryMethod<IOfflineRequestService>(() => new OfflineRequestService(this.StorageService));
-            injector.RegisterFactoryMethod<IOfflineRequestBackgroundUploadService>(() => new OfflineRequestBackgroundUploadService(this.OfflineRequestService));
+            injector.RegisterFactoryMethod<IOfflineRequestBackgroundUploadService>(() => new OfflineRequestBackgroundUploadService(this.OfflineRequestService, locator.Data.FacebookApi));
         }
 
         public ILocator Locator { get; private set; }

@@ -11,5 +11,9 @@ namespace Facebook.Services.ApplicationServices.Interfaces
         event EventHandler<RequestEventArgs> RequestFailed;
 
         Task<List<OfflineRequest>> GetRequests();
+
+        Task CompleteRequest(Guid requestId);
+
+        void FailRequest(Guid requestId);
     }
 }
