@@ -19,6 +19,9 @@ namespace TaskHost
     using Windows.ApplicationModel.Background;
     using Windows.Foundation.Collections;
     using Windows.Networking.PushNotifications;
+    using Windows.Security.Authentication.Web.Core;
+    using Windows.Security.Authentication.Web.Provider;
+    using Windows.Security.Credentials;
     using Windows.Security.Cryptography.DataProtection;
     using Windows.UI.Notifications;
 
@@ -34,8 +37,10 @@ namespace TaskHost
             "       TaskHost run <task type full name> [trigger] [--cancel-after <ms>] [--api <data>] [--access-denied]\n" +
             "       TaskHost fire <registration name> [trigger] [options as for run]\n" +
             "       TaskHost initialize|unregister [--access-denied]\n" +
+            "       TaskHost add-account <id> <user name>\n" +
             "       TaskHost show\n" +
-            "trigger: --appservice <op>... | --push <content> | --toast-action <arguments> [--input key=value]...";
+            "trigger: --appservice <op>... | --push <content> | --toast-action <arguments> [--input key=value]...\n" +
+            "         | --token-request <client id> [--scope <scope>] [--account <id>] | --delete-account";
 
         public static int Main(string[] args)
         {
@@ -78,6 +83,9 @@ namespace TaskHost
                     }
 
                     PrintStores(before);
+                    return 0;
+                case "add-account" when args.Length == 3:
+                    WebAccountManager.AddAccount(new WebAccount { Id = args[1], UserName = args[2] });
                     return 0;
                 case "show":
                     PrintStores(new Dictionary<string, string>());
@@ -133,6 +141,18 @@ namespace TaskHost
                     }
 
                     triggerDetails = new ToastNotificationActionTriggerDetail(argument, input);
+                }
+
+                if (Option(options, "--token-request") is string clientId)
+                {
+                    List<WebAccount> accounts = Option(options, "--account") is string account ? new List<WebAccount> { new WebAccount { Id = account } } : new List<WebAccount>();
+                    WebTokenRequest request = new WebTokenRequest(clientId, Option(options, "--scope"));
+                    triggerDetails = new WebAccountProviderTriggerDetails(new WebAccountProviderGetTokenSilentOperation(new WebProviderTokenRequest(request, accounts, new Uri("ms-app://" + clientId + "/"))));
+                }
+
+                if (options.Contains("--delete-account"))
+                {
+                    triggerDetails = new WebAccountProviderTriggerDetails(new WebAccountProviderDeleteAccountOperation());
                 }
 
                 if (operations != null)
