@@ -111,6 +111,11 @@ namespace Windows.Storage
             return File.WriteAllTextAsync(file.Path, contents, new UTF8Encoding(false));
         }
 
+        public static Task WriteBytesAsync(IStorageFile file, byte[] buffer)
+        {
+            return File.WriteAllBytesAsync(file.Path, buffer);
+        }
+
         public static Task AppendLinesAsync(IStorageFile file, IEnumerable<string> lines)
         {
             return File.AppendAllLinesAsync(file.Path, lines, new UTF8Encoding(false));

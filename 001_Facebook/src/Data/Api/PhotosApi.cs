@@ -19,5 +19,10 @@ namespace Facebook.Data.Api
         {
             return this.restApi.Get(new GraphRequest<Photo>(this, photoId, Photo.FieldList()));
         }
+
+        public Task<ApiResponse<DataResponse<Photo>>> GetUserPhotos()
+        {
+            return this.restApi.Get(new GraphRequest<DataResponse<Photo>>(this, "me/photos", Photo.FieldList()));
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace Facebook.Client.Core.Infrastructure
             injector.RegisterFactoryMethod(() => new BirthdaySyncService());
             injector.RegisterFactoryMethod<ISocialIntegrationSetupService>(() => new SocialIntegrationSetupService());
             injector.RegisterFactoryMethod(() => new PushNotificationService(locator.CurrentUser, this.StorageService, locator.Data.FacebookApi));
-            injector.RegisterFactoryMethod(() => new LockScreenHelper(locator.CurrentUser, this.StorageService));
+            injector.RegisterFactoryMethod(() => new LockScreenHelper(this.StorageService, locator.Data.FacebookApi.Photos));
             injector.RegisterFactoryMethod<IOfflineRequestService>(() => new OfflineRequestService(this.StorageService));
             injector.RegisterFactoryMethod<IOfflineRequestBackgroundUploadService>(() => new OfflineRequestBackgroundUploadService(this.OfflineRequestService, locator.Data.FacebookApi));
         }
