@@ -12,16 +12,16 @@ namespace Facebook.Data.Api
     internal class NewsFeedResponse
     {
         [JsonProperty("UserNames")]
-        private List<Profile> userNames;
+        private List<Profile> UserNames { get; set; }
 
         [JsonProperty("TargetNames")]
-        private List<Profile> targetNames;
+        private List<Profile> TargetNames { get; set; }
 
         [JsonProperty("TaggedUsers")]
-        private List<Profile> taggedUsers;
+        private List<Profile> TaggedUsers { get; set; }
 
         [JsonProperty("Images")]
-        private List<PhotoSource> images;
+        private List<PhotoSource> Images { get; set; }
 
         [JsonProperty("Feed")]
         public List<Post> Feed { get; set; }
@@ -39,11 +39,11 @@ namespace Facebook.Data.Api
         [OnDeserialized]
         private void JoinResults(StreamingContext context)
         {
-            this.Users = new[] { this.userNames, this.targetNames, this.taggedUsers }.Where(l => l != null).SelectMany(l => l).ToList();
+            this.Users = new[] { this.UserNames, this.TargetNames, this.TaggedUsers }.Where(l => l != null).SelectMany(l => l).ToList();
 
             foreach (PostMedia photo in (this.Feed ?? new List<Post>()).SelectMany(p => p.Photos ?? new List<PostMedia>()))
             {
-                List<PhotoSource> sizes = (this.images ?? new List<PhotoSource>()).Where(s => s.PhotoId == photo.ModelIdentifier).ToList();
+                List<PhotoSource> sizes = (this.Images ?? new List<PhotoSource>()).Where(s => s.PhotoId == photo.ModelIdentifier).ToList();
                 if (sizes.Count > 0)
                 {
                     photo.MultiSizeSource = sizes;
