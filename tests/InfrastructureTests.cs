@@ -30,13 +30,29 @@ namespace Facebook.Tests
                 await Log.Flush();
                 Log.Write(LogPriority.Error, LogArea.Default, "second flush");
                 await Log.Flush();
+                Task[] together = new Task[2];
+                for (int flush = 0; flush < 2; flush++)
+                {
+                    for (int i = 0; i < 500; i++)
+                    {
+                        Log.Write(LogPriority.Error, LogArea.Default, $"together {flush} {i}");
+                    }
+
+                    together[flush] = Log.Flush();
+                }
+
+                await Task.WhenAll(together);
                 Log.RegisterLogger(null);
 
                 string[] lines = run.LocalFile("Test.log").TrimEnd().Split('\n');
-                Assert.Equal(3, lines.Length);
+                Assert.Equal(1003, lines.Length);
                 Assert.Equal("--- Test log, version 1.0.0.0 ---", lines[0]);
                 Assert.EndsWith("Warning Sync: kept", lines[1]);
                 Assert.EndsWith("Error Default: second flush", lines[2]);
+                for (int i = 0; i < 1000; i++)
+                {
+                    Assert.EndsWith($"Error Default: together {i / 500} {i % 500}", lines[i + 3]);
+                }
             }
         }
 

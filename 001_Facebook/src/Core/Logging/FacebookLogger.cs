@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using Facebook.Core.Helpers;
 using Windows.Storage;
@@ -16,6 +17,7 @@ namespace Facebook.Core.Logging
         private readonly string logFileName;
         private readonly LogArea areas;
         private readonly List<string> buffer = new List<string>();
+        private readonly SemaphoreSlim fileLock = new SemaphoreSlim(1, 1);
         private bool headingWritten;
 
         public FacebookLogger(VersionNumberHelper versionNumberHelper, string logFileName, LogArea areas, LogPriority priorities)
@@ -41,21 +43,29 @@ namespace Facebook.Core.Logging
 
         public async Task Flush()
         {
-            List<string> lines;
-            lock (this.buffer)
+            await this.fileLock.WaitAsync().ConfigureAwait(false);
+            try
             {
-                if (!this.headingWritten)
+                List<string> lines;
+                lock (this.buffer)
                 {
-                    this.buffer.Insert(0, $"--- {this.logFileName} log, version {this.versionNumberHelper.AppVersion} ---");
-                    this.headingWritten = true;
+                    if (!this.headingWritten)
+                    {
+                        this.buffer.Insert(0, $"--- {this.logFileName} log, version {this.versionNumberHelper.AppVersion} ---");
+                        this.headingWritten = true;
+                    }
+
+                    lines = new List<string>(this.buffer);
+                    this.buffer.Clear();
                 }
 
-                lines = new List<string>(this.buffer);
-                this.buffer.Clear();
+                StorageFile file = await ApplicationData.Current.LocalFolder.CreateFileAsync(this.logFileName + ".log", CreationCollisionOption.OpenIfExists).ConfigureAwait(false);
+                await FileIO.AppendLinesAsync(file, lines).ConfigureAwait(false);
             }
-
-            StorageFile file = await ApplicationData.Current.LocalFolder.CreateFileAsync(this.logFileName + ".log", CreationCollisionOption.OpenIfExists).ConfigureAwait(false);
-            await FileIO.AppendLinesAsync(file, lines).ConfigureAwait(false);
+            finally
+            {
+                this.fileLock.Release();
+            }
         }
     }
 }
