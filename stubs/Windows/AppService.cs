@@ -19,10 +19,6 @@ namespace Windows.ApplicationModel.AppService
     {
         Success = 0,
         Failure = 1,
-        ResourceLimitsExceeded = 2,
-        Unknown = 3,
-        RemoteSystemUnavailable = 4,
-        MessageSizeTooLarge = 5,
     }
 
     public sealed class AppServiceResponse

@@ -10,24 +10,16 @@ namespace Windows.ApplicationModel.Appointments
     public enum AppointmentStoreAccessType
     {
         AppCalendarsReadWrite = 0,
-        AllCalendarsReadOnly = 1,
     }
 
     public enum AppointmentRecurrenceUnit
     {
-        Daily = 0,
-        Weekly = 1,
-        Monthly = 2,
-        MonthlyOnDay = 3,
         Yearly = 4,
-        YearlyOnDay = 5,
     }
 
     public sealed class AppointmentRecurrence
     {
         public AppointmentRecurrenceUnit Unit { get; set; }
-
-        public uint Interval { get; set; } = 1;
 
         public uint Month { get; set; }
 

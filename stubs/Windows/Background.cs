@@ -13,17 +13,6 @@ namespace Windows.ApplicationModel.Background
     public enum BackgroundTaskCancellationReason
     {
         Abort = 0,
-        Terminating = 1,
-        LoggingOff = 2,
-        ServicingUpdate = 3,
-        IdleTask = 4,
-        Uninstall = 5,
-        ConditionLoss = 6,
-        SystemPolicy = 7,
-        QuietHoursEntered = 8,
-        ExecutionTimeExceeded = 9,
-        ResourceRevocation = 10,
-        EnergySaver = 11,
     }
 
     public interface IBackgroundTask
@@ -108,13 +97,8 @@ namespace Windows.ApplicationModel.Background
     public enum BackgroundAccessStatus
     {
         Unspecified = 0,
-        AllowedWithAlwaysOnRealTimeConnectivity = 1,
-        AllowedMayUseActiveRealTimeConnectivity = 2,
         Denied = 3,
-        AlwaysAllowed = 4,
         AllowedSubjectToSystemPolicy = 5,
-        DeniedBySystemPolicy = 6,
-        DeniedByUser = 7,
     }
 
     /// <summary>
@@ -184,11 +168,7 @@ namespace Windows.ApplicationModel.Background
 
     public enum SystemConditionType
     {
-        Invalid = 0,
-        UserPresent = 1,
-        UserNotPresent = 2,
         InternetAvailable = 3,
-        InternetNotAvailable = 4,
     }
 
     public sealed class SystemCondition : IBackgroundCondition

@@ -11,8 +11,6 @@ namespace Windows.Networking.Connectivity
     public enum NetworkConnectivityLevel
     {
         None = 0,
-        LocalAccess = 1,
-        ConstrainedInternetAccess = 2,
         InternetAccess = 3,
     }
 

@@ -11,31 +11,22 @@ namespace Windows.ApplicationModel.Contacts
     public enum ContactStoreAccessType
     {
         AppContactsReadWrite = 0,
-        AllContactsReadOnly = 1,
-        AllContactsReadWrite = 2,
     }
 
     public enum ContactAnnotationStoreAccessType
     {
         AppAnnotationsReadWrite = 0,
-        AllAnnotationsReadWrite = 1,
     }
 
     public enum ContactDateKind
     {
         Birthday = 0,
-        Anniversary = 1,
-        Other = 2,
     }
 
     [Flags]
     public enum ContactAnnotationOperations
     {
-        None = 0,
         ContactProfile = 1,
-        Message = 2,
-        AudioCall = 4,
-        VideoCall = 8,
         SocialFeeds = 16,
     }
 

@@ -11,14 +11,13 @@ namespace Windows.Security.Cryptography
     {
         Utf8 = 0,
         Utf16LE = 1,
-        Utf16BE = 2,
     }
 
     public static class CryptographicBuffer
     {
         public static string ConvertBinaryToString(BinaryStringEncoding encoding, IBuffer buffer)
         {
-            Encoding text = encoding == BinaryStringEncoding.Utf8 ? Encoding.UTF8 : encoding == BinaryStringEncoding.Utf16LE ? Encoding.Unicode : Encoding.BigEndianUnicode;
+            Encoding text = encoding == BinaryStringEncoding.Utf8 ? Encoding.UTF8 : Encoding.Unicode;
             return text.GetString(buffer.ToArray());
         }
     }

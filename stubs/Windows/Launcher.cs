@@ -10,16 +10,12 @@ namespace Windows.System
     public enum LaunchQuerySupportType
     {
         Uri = 0,
-        UriForResults = 1,
     }
 
     public enum LaunchQuerySupportStatus
     {
         Available = 0,
         AppNotInstalled = 1,
-        AppUnavailable = 2,
-        NotSupported = 3,
-        Unknown = 4,
     }
 
     public static class Launcher

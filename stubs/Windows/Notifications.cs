@@ -67,11 +67,6 @@ namespace Windows.Data.Xml.Dom
             this.nodes = nodes;
         }
 
-        public uint Length
-        {
-            get { return (uint)this.nodes.Count; }
-        }
-
         public IXmlNode this[int index]
         {
             get { return XmlNodeBase.Wrap(this.nodes[index]); }
@@ -127,7 +122,6 @@ namespace Windows.UI.Notifications
     public enum ToastTemplateType
     {
         ToastImageAndText01 = 0,
-        ToastText01 = 4,
     }
 
     public sealed class ToastNotification
@@ -176,9 +170,8 @@ namespace Windows.UI.Notifications
 
         public static XmlDocument GetTemplateContent(ToastTemplateType type)
         {
-            string image = type == ToastTemplateType.ToastImageAndText01 ? "<image id=\"1\" src=\"\"/>" : string.Empty;
             XmlDocument content = new XmlDocument();
-            content.LoadXml($"<toast><visual><binding template=\"{type}\">{image}<text id=\"1\"></text></binding></visual></toast>");
+            content.LoadXml($"<toast><visual><binding template=\"{type}\"><image id=\"1\" src=\"\"/><text id=\"1\"></text></binding></visual></toast>");
             return content;
         }
 

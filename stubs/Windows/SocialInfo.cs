@@ -11,7 +11,6 @@ namespace Windows.ApplicationModel.SocialInfo
     {
         HomeFeed = 0,
         ContactFeed = 1,
-        Dashboard = 2,
     }
 
     public enum SocialFeedUpdateMode
@@ -23,13 +22,11 @@ namespace Windows.ApplicationModel.SocialInfo
     public enum SocialItemBadgeStyle
     {
         Hidden = 0,
-        Visible = 1,
         VisibleWithCount = 2,
     }
 
     public enum SocialFeedItemStyle
     {
-        Default = 0,
         Photo = 1,
     }
 

@@ -9,16 +9,12 @@ namespace Windows.Storage
 
     public enum CreationCollisionOption
     {
-        GenerateUniqueName = 0,
         ReplaceExisting = 1,
-        FailIfExists = 2,
         OpenIfExists = 3,
     }
 
     public interface IStorageItem
     {
-        string Name { get; }
-
         string Path { get; }
     }
 
@@ -48,11 +44,6 @@ namespace Windows.Storage
             this.Path = path;
         }
 
-        public string Name
-        {
-            get { return global::System.IO.Path.GetFileName(this.Path); }
-        }
-
         public string Path { get; private set; }
 
         public Task<IStorageItem> TryGetItemAsync(string name)
@@ -65,11 +56,6 @@ namespace Windows.Storage
         public Task<StorageFile> CreateFileAsync(string desiredName, CreationCollisionOption options)
         {
             string path = global::System.IO.Path.Combine(this.Path, desiredName);
-            if (File.Exists(path) && options == CreationCollisionOption.FailIfExists)
-            {
-                throw new IOException("The file exists: " + desiredName);
-            }
-
             if (!File.Exists(path) || options == CreationCollisionOption.ReplaceExisting)
             {
                 File.WriteAllBytes(path, new byte[0]);
@@ -84,11 +70,6 @@ namespace Windows.Storage
         internal StorageFile(string path)
         {
             this.Path = path;
-        }
-
-        public string Name
-        {
-            get { return global::System.IO.Path.GetFileName(this.Path); }
         }
 
         public string DisplayName
@@ -127,7 +108,6 @@ namespace Windows.Storage.Streams
 {
     public interface IBuffer
     {
-        uint Length { get; }
     }
 
     public sealed class RandomAccessStreamReference
@@ -165,11 +145,6 @@ namespace System.Runtime.InteropServices.WindowsRuntime
             }
 
             public byte[] Bytes { get; private set; }
-
-            public uint Length
-            {
-                get { return (uint)this.Bytes.Length; }
-            }
         }
     }
 }

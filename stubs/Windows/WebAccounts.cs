@@ -63,24 +63,17 @@ namespace Windows.Security.Authentication.Web.Provider
 
     public enum WebAccountProviderOperationKind
     {
-        RequestToken = 0,
         GetTokenSilently = 1,
-        AddAccount = 2,
-        ManageAccount = 3,
         DeleteAccount = 4,
-        RetrieveCookies = 5,
-        SignOutAccount = 6,
     }
 
     public enum WebAccountSelectionOptions
     {
         Default = 0,
-        New = 1,
     }
 
     public enum WebAccountClientViewType
     {
-        IdOnly = 0,
         IdAndProperties = 1,
     }
 
