@@ -113,10 +113,11 @@ namespace Facebook.Tests
         }
 
         [Fact]
-        public async Task GoodByeAndCancellationBothEndTheTask()
+        public async Task GoodByeCancellationAndAFailedOperationAllEndTheTask()
         {
             using (HostRun run = new HostRun())
             {
+                string failed = await run.Host("run", Task, "--appservice", "home");
                 await run.Host("signin", "100", "Ann Lee", "tok1");
 
                 string goodBye = await run.Host("run", Task, "--appservice");
@@ -125,6 +126,8 @@ namespace Facebook.Tests
                 Assert.DoesNotContain("OperationResult", goodBye);
                 Assert.Contains("Deferral completed", goodBye);
                 Assert.Contains("Deferral completed", canceled);
+                Assert.DoesNotContain("OperationResult", failed);
+                Assert.Contains("Deferral completed", failed);
             }
         }
 

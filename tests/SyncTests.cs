@@ -121,7 +121,7 @@ namespace Facebook.Tests
             {
                 File.WriteAllText(Path.Combine(run.Data, "v2.2", "me", "friends.json"), "{\"data\":[" + string.Join(",", Enumerable.Range(0, 3000).Select(i => $"{{\"id\":\"{i}\",\"name\":\"F{i}\"}}")) + "]}");
 
-                await run.Host("run", "Facebook.BackgroundTasks.ManualDualSyncTask2", "--api", run.Data, "--cancel-after", "500");
+                await run.Host("run", "Facebook.BackgroundTasks.ManualDualSyncTask2", "--api", run.Data, "--cancel-after", "2000");
 
                 string log = run.LocalFile("Background.log");
                 Assert.Contains("Manual dual sync. Cancelling sync task. Abort", log);

@@ -55,15 +55,18 @@ namespace Facebook.Tests
         }
 
         [Fact]
-        public async Task ARefusalOrNoAnswerAsksForTheUser()
+        public async Task ARefusalOrNoAnswerAsksForTheUserAndAnUnreadableSessionIsAnError()
         {
             using (HostRun run = await SignedIn("{\"error\":{\"message\":\"interaction_required\"}}"))
             {
                 await run.Host("run", Task, "--api", run.Data, "--token-request", "app123");
                 File.Delete(Path.Combine(run.Data, "v2.2", "oauth", "authorize_app.json"));
                 await run.Host("run", Task, "--api", run.Data, "--token-request", "app123");
+                File.WriteAllText(Path.Combine(run.Folder, "AppData", "LocalState", "userSettings.v2.dat"), "{}");
+                await run.Host("run", Task, "--api", run.Data, "--token-request", "app123");
 
-                Assert.Equal(new[] { "UserInteractionRequired", "UserInteractionRequired" }, Reports().ConvertAll(r => r.Report));
+                Assert.Equal(new[] { "UserInteractionRequired", "UserInteractionRequired" }, Reports().GetRange(0, 2).ConvertAll(r => r.Report));
+                Assert.StartsWith("Error 101: Runtime exception:", Reports()[2].Report);
             }
         }
 

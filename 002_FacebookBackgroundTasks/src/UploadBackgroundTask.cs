@@ -116,14 +116,14 @@ namespace Facebook.BackgroundTasks
                 if (requests.Where(r => !failedRequests.Contains(r.Id)).Count() == 0)
                 {
                     CheckErrorState();
-                    // SetResult throws if the source has already completed; that exception lands
-                    // in the catch, where SetException would throw again.
-                    tcsAllRequestsComplete.SetResult(true);
+                    // The other handler may have completed the source already, so only the first
+                    // completion counts.
+                    tcsAllRequestsComplete.TrySetResult(true);
                 }
             }
             catch (Exception ex)
             {
-                tcsAllRequestsComplete.SetException(ex);
+                tcsAllRequestsComplete.TrySetException(ex);
                 Log.HandledException(LogArea.OfflineRequests, ex, "Problem in request completed");
             }
         }
@@ -142,12 +142,12 @@ namespace Facebook.BackgroundTasks
                 {
                     Log.Write(LogPriority.Info, LogArea.BackgroundTasks, "The upload has failed, send a toast notification to the user");
                     CheckErrorState();
-                    tcsAllRequestsComplete.SetResult(true);
+                    tcsAllRequestsComplete.TrySetResult(true);
                 }
             }
             catch (Exception ex)
             {
-                tcsAllRequestsComplete.SetException(ex);
+                tcsAllRequestsComplete.TrySetException(ex);
                 Log.HandledException(LogArea.OfflineRequests, ex, "Problem in request failed");
             }
         }

@@ -4,6 +4,7 @@ using Facebook.Client.Core.Helpers;
 using Facebook.Client.Core.PlatformServices;
 using Facebook.Core;
 using Facebook.Core.Helpers;
+using Facebook.Core.Logging;
 using Facebook.Data;
 using Facebook.Data.Models;
 using System;
@@ -43,7 +44,7 @@ namespace Facebook.BackgroundTasks
                 try
                 {
                     // The deferral keeps the task alive across the awaits; the finally block
-                    // completes it on every path, including when an exception is swallowed.
+                    // completes it on every path, including when an exception is caught.
                     deferral = taskInstance.GetDeferral();
                     var request = taskInstance.TriggerDetails as WebAccountProviderTriggerDetails;
 
@@ -64,9 +65,10 @@ namespace Facebook.BackgroundTasks
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    Log.HandledException(LogArea.BackgroundTasks, ex, "Token request failed", "Run");
+                    ((taskInstance.TriggerDetails as WebAccountProviderTriggerDetails)?.Operation as WebAccountProviderGetTokenSilentOperation)?.ReportError(new WebProviderError(101, "Runtime exception:" + ex.ToString()));
                 }
             }
             finally
@@ -96,9 +98,9 @@ namespace Facebook.BackgroundTasks
             {
                 var result = await app.AuthorizeAppRequest(webProviderTokenRequest).ConfigureAwait(false);
 
-                // No authorization result means the token cannot be obtained silently, so the
-                // caller is told to ask the user instead.
-                if (result == null)
+                // No authorization result, or one without a token, means the token cannot be
+                // obtained silently, so the caller is told to ask the user instead.
+                if (result == null || !result.ContainsKey("access_token"))
                     tokenOperation.ReportUserInteractionRequired();
 
                 if (result != null && result.ContainsKey("access_token"))

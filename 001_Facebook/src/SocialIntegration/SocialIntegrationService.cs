@@ -1,5 +1,6 @@
 using Facebook.Client.Core.PlatformServices;
 using Facebook.Core.Analytics;
+using Facebook.Core.Logging;
 using Facebook.Data;
 using Facebook.Data.Api;
 using Facebook.Services.ApplicationServices;
@@ -110,6 +111,10 @@ namespace Facebook.SocialIntegration
             }
             catch (OperationCanceledException)
             {
+            }
+            catch (Exception ex)
+            {
+                Log.HandledException(LogArea.Application, ex, "Social integration operation failed", "RunTask");
             }
         }
 

@@ -88,9 +88,9 @@ namespace Facebook.Services.ApplicationServices
 
         private void NetworkInformation_NetworkStatusChanged(object sender)
         {
-            // This refreshes without the guard flag, so it can overlap a getter's refresh. The
-            // getter below then refreshes again when the flag is free.
-            this.GetNetworkConnectionInformationInternal();
+            // This refreshes under the guard flag, like the getters, so two refreshes never
+            // overlap.
+            this.GetNetworkConnectionInformationNoLock();
             this.InternetConnectivityStatusChanged.SafeInvoke(this, new NetworkStatusEventArgs(this.HasInternetConnectivity));
         }
 

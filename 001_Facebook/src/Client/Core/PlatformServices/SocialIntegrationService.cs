@@ -113,13 +113,14 @@ namespace Facebook.Client.Core.PlatformServices
 
                 try
                 {
-                    // A failed commit is only logged, and the saved token has already moved past
-                    // this page.
+                    // A failed commit is logged and the saved token is set back, so the next fetch
+                    // asks for this page again.
                     await feedStore.CommitAsync();
                 }
                 catch (Exception ex)
                 {
                     Debug.WriteLine("SocialIntegrationService:UpdateWhatsNew: Error committing WhatsNew Feed:{0}", ex);
+                    await this.SaveLastViewTimeToken(ownerRemoteId, lastViewToken);
                 }
 
                 feedStore = null;
