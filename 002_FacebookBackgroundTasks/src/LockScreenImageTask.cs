@@ -15,7 +15,7 @@ namespace Facebook.BackgroundTasks
     {
         protected override async void OnRun(IBackgroundTaskInstance taskInstance)
         {
-            var deffered = taskInstance.GetDeferral();
+            var deferral = taskInstance.GetDeferral();
             try
             {
                 var locator = new BackgroundLocator("Background");
@@ -31,7 +31,7 @@ namespace Facebook.BackgroundTasks
             {
                 // In finally so the deferral completes even when login or image loading throws;
                 // the exception still propagates afterwards.
-                deffered.Complete();
+                deferral.Complete();
             }
         }
     }

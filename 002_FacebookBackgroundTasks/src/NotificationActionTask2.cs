@@ -67,9 +67,9 @@ namespace Facebook.BackgroundTasks
                     }
                 }
 
-                catch (Exception ex1)
+                catch (Exception ex)
                 {
-                    Log.Write(LogPriority.Info, LogArea.Notifications, "Problem with Action Task " + ex1.Message);
+                    Log.Write(LogPriority.Info, LogArea.Notifications, "Problem with Action Task " + ex.Message);
                 }
             }
 

@@ -164,25 +164,25 @@ namespace Facebook.Client.Core.PlatformServices
 
                 if (!string.IsNullOrEmpty(title) || !string.IsNullOrEmpty(description))
                 {
-                    var dashboardUpdated = await SocialInfoProviderManager.CreateDashboardItemUpdaterAsync(ownerRemoteId);
+                    var dashboardUpdater = await SocialInfoProviderManager.CreateDashboardItemUpdaterAsync(ownerRemoteId);
 
-                    dashboardUpdated.Content.Title = title;
-                    dashboardUpdated.Content.Message = description;
+                    dashboardUpdater.Content.Title = title;
+                    dashboardUpdater.Content.Message = description;
 
                     if (viewModel.Type == StatusType.URL && viewModel.Link != null)
                     {
                         // A link that is not an absolute URI makes this constructor throw.
-                        dashboardUpdated.TargetUri = new System.Uri(viewModel.Link);
+                        dashboardUpdater.TargetUri = new System.Uri(viewModel.Link);
                     }
                     else
                     {
-                        dashboardUpdated.TargetUri = ProtocolLinkBuilder.BuildProtocolLinkPostDetail(viewModel.ModelIdentifier.Value);
+                        dashboardUpdater.TargetUri = ProtocolLinkBuilder.BuildProtocolLinkPostDetail(viewModel.ModelIdentifier.Value);
                     }
 
                     // A missing update time falls back to the local time now.
-                    dashboardUpdated.Timestamp = (viewModel.UpdatedTime ?? DateTime.Now);
+                    dashboardUpdater.Timestamp = (viewModel.UpdatedTime ?? DateTime.Now);
 
-                    await dashboardUpdated.CommitAsync();
+                    await dashboardUpdater.CommitAsync();
                 }
 
                 title = null;
@@ -266,7 +266,7 @@ namespace Facebook.Client.Core.PlatformServices
 
         private void ProcessModelsForParentPosts(IList<Post> newsFeed)
         {
-            var fatchedPosts = new List<Post>();
+            var fetchedPosts = new List<Post>();
             // Walks the feed pairwise and marks posts to drop; the marked posts are only removed
             // after the loop, so the indexes used while walking stay valid.
             for (var i = 0; i < newsFeed.Count; i++)
@@ -286,7 +286,7 @@ namespace Facebook.Client.Core.PlatformServices
                             // Here the parent post is the one dropped and the child is kept. The
                             // extra i++ skips the parent so it is never treated as a post of its
                             // own.
-                            fatchedPosts.Add(newsFeed[i + 1]);
+                            fetchedPosts.Add(newsFeed[i + 1]);
                             i++;
                             continue;
                         }
@@ -295,7 +295,7 @@ namespace Facebook.Client.Core.PlatformServices
                         // "updated her cover photo": This comes as a separate post followed by the post "added a new photo"
                         // In such cases we want to display it as a single post with reference to new photo, so update epochTime and set the references null, remove the parent ref post
                         newsFeed[i + 1].EpochCreatedTime = feedItem.EpochCreatedTime;
-                        fatchedPosts.Add(feedItem);
+                        fetchedPosts.Add(feedItem);
                         i++;
                         continue;
                     }
@@ -304,11 +304,11 @@ namespace Facebook.Client.Core.PlatformServices
                 // If there are cases where the parent post has come but not the followed reference post
                 if (i == newsFeed.Count - 1 && !string.IsNullOrWhiteSpace(feedItem.ParentPostId))
                 {
-                    fatchedPosts.Add(feedItem);
+                    fetchedPosts.Add(feedItem);
                 }
             }
 
-            foreach (var fetchedPost in fatchedPosts)
+            foreach (var fetchedPost in fetchedPosts)
             {
                 // Remove deletes the first match, so the order of this list does not matter for
                 // distinct posts.
