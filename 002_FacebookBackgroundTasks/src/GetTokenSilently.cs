@@ -36,11 +36,10 @@ namespace Facebook.BackgroundTasks
 
             // The local time is converted to UTC first, so the value does not depend on the
             // device's time zone.
-            double d = ((DateTimeOffset)dt.ToUniversalTime()).ToUnixTimeMilliseconds();
+            long milliseconds = ((DateTimeOffset)dt.ToUniversalTime()).ToUnixTimeMilliseconds();
 
-            // The value is cast to long so the string has no decimal part, for example
-            // "1700172800000".
-            return ((long)d).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            // A whole number of milliseconds, for example "1700172800000".
+            return milliseconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace Facebook.SocialIntegration
         {
             // Uses the default post filter and the same RowLimit page size as the most recent
             // feed.
-            var request = new Data.Api.Requests.NewsFeedWallRequest(this, userId, token, requestDirection, scaleFactor, FeedType.UserWall, RowLimit, PostFilter.None);
+            var request = new NewsFeedWallRequest(this, userId, token, requestDirection, scaleFactor, FeedType.UserWall, RowLimit, PostFilter.None);
             ApiResponse<NewsFeedResponse> result = await this.restApiLite.Post<NewsFeedResponse>(request).ConfigureAwait(false);
 
             if (result != null)

@@ -31,7 +31,7 @@ namespace Facebook.SocialIntegration
         /// Packs the major version into the high 16 bits and the minor version into the low 16.
         /// Version 1.0 gives 1 &lt;&lt; 16 | 0 = 65536 (0x00010000).
         /// </summary>
-        const uint SocialAppContractVersion = 1 << 16 | 0;
+        const uint SocialAppContractVersion = SocialAppContractMajorVersion << 16 | SocialAppContractMinorVersion;
 
         AppServiceConnection connection;
 
@@ -50,26 +50,26 @@ namespace Facebook.SocialIntegration
 
             // Cancelling the token abandons the wait and throws OperationCanceledException to the
             // caller.
-            var response2 = await this.connection.SendMessageAsync(GenerateNextOperationRequestMessage()).AsTask(cancellationTokenSource.Token);
+            var response = await this.connection.SendMessageAsync(GenerateNextOperationRequestMessage()).AsTask(cancellationTokenSource.Token);
 
             // Checks all three required keys before any read, so the indexers below cannot miss.
-            if (response2 != null &&
-                response2.Status == AppServiceResponseStatus.Success &&
-                response2.Message.ContainsKey(SocialContractType) &&
-                response2.Message.ContainsKey(SocialContractOperationId) &&
-                response2.Message.ContainsKey(SocialContractOwnerRemoteId))
+            if (response != null &&
+                response.Status == AppServiceResponseStatus.Success &&
+                response.Message.ContainsKey(SocialContractType) &&
+                response.Message.ContainsKey(SocialContractOperationId) &&
+                response.Message.ContainsKey(SocialContractOwnerRemoteId))
             {
                 Debug.WriteLine("Received Operation Request");
                 // Unboxing needs the stored value to be exactly a uint. Any other boxed type
                 // throws InvalidCastException.
-                uint payloadType = (uint)response2.Message[SocialContractType];
-                uint operationId = (uint)response2.Message[SocialContractOperationId];
-                string ownerRemoteId = (string)response2.Message[SocialContractOwnerRemoteId];
+                uint payloadType = (uint)response.Message[SocialContractType];
+                uint operationId = (uint)response.Message[SocialContractOperationId];
+                string ownerRemoteId = (string)response.Message[SocialContractOwnerRemoteId];
                 bool fetchMore = false;
                 // IsFetchMore is optional and defaults to false when absent.
-                if (response2.Message.ContainsKey(SocialContractFetchMore))
+                if (response.Message.ContainsKey(SocialContractFetchMore))
                 {
-                    fetchMore = (bool)response2.Message[SocialContractFetchMore];
+                    fetchMore = (bool)response.Message[SocialContractFetchMore];
                 }
 
                 // Any number is cast to the enum unchecked, so undefined values such as 5 pass
@@ -85,7 +85,7 @@ namespace Facebook.SocialIntegration
         /// </summary>
         public async Task SendOperationResult(uint operationId, uint value, CancellationTokenSource cancellationTokenSource)
         {
-            var response = await this.connection.SendMessageAsync(
+            await this.connection.SendMessageAsync(
              GenerateOperationResultMessage(operationId, value)).AsTask(cancellationTokenSource.Token);
         }
 

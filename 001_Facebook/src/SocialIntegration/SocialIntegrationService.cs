@@ -8,7 +8,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.AppService;
-using Windows.ApplicationModel.AppService;
 using Windows.ApplicationModel.Background;
 
 namespace Facebook.SocialIntegration
@@ -55,10 +54,10 @@ namespace Facebook.SocialIntegration
                 CurrentUserSettingsReader currentUserSettingReader = new CurrentUserSettingsReader(fileService);
                 // The signed-in user is loaded once, before any operation is requested. All API
                 // calls in this session use that user.
-                CurrentUser shareTargetUser = await currentUserSettingReader.ReadEncryptedUserSettings();
+                CurrentUser currentUser = await currentUserSettingReader.ReadEncryptedUserSettings();
 
                 SocialIntegrationApi socialIntegrationApi =
-                    new SocialIntegrationApi(new RestApiLite(new NetworkService(), null), shareTargetUser);
+                    new SocialIntegrationApi(new RestApiLite(new NetworkService(), null), currentUser);
 
                 Facebook.Client.Core.PlatformServices.SocialIntegrationService socialIntegrationService =
                     new Facebook.Client.Core.PlatformServices.SocialIntegrationService(fileService, socialIntegrationApi);
